@@ -39,7 +39,7 @@ namespace Launcher
 
                 Directory.CreateDirectory(folderPath);
 
-                await DownloadHttpFiles("https://wow.game-portal.example/wp-content/plugins/wp_lapi/files_data.json", folderPath);
+                await DownloadHttpFiles(Properties.Settings.Default.PortalUrl + "/wp-content/plugins/wp_lapi/files_data.json", folderPath);
             }
         }
 
@@ -115,5 +115,10 @@ namespace Launcher
         public int Indicator { get; set; }
         public long TotalSize { get; set; }
         public List<FileItem> Files { get; set; }
+    }
+
+    public class FileItem
+    {
+        public string Path { get; set; }
     }
 }

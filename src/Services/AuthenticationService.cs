@@ -23,7 +23,7 @@ namespace Launcher.Services
             
             try
             {
-                var response = await _httpClient.PostAsync("https://wow.game-portal.example/wp-json/jwt-auth/v1/token", content);
+                var response = await _httpClient.PostAsync(Properties.Settings.Default.PortalUrl + "/wp-json/jwt-auth/v1/token", content);
 
                 if (response.IsSuccessStatusCode)
                 {
