@@ -32,14 +32,21 @@ namespace Launcher
 
         private async void DownloadButton_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
+            using var folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
             if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 string folderPath = Path.Combine(folderBrowserDialog.SelectedPath, "gameclient3.3.5");
 
                 Directory.CreateDirectory(folderPath);
 
-                await DownloadHttpFiles(Properties.Settings.Default.PortalUrl + "/wp-content/plugins/wp_lapi/files_data.json", folderPath);
+                try
+                {
+                    await DownloadHttpFiles(Properties.Settings.Default.PortalUrl + "/wp-content/plugins/wp_lapi/files_data.json", folderPath);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show($"Ошибка загрузки: {ex.Message}");
+                }
             }
         }
 
@@ -70,13 +77,16 @@ namespace Launcher
                             Directory.CreateDirectory(directoryPath);
                         }
 
-                        using (HttpResponseMessage fileResponse = await client.GetAsync(file.Path))
+                        using (HttpResponseMessage fileResponse = await client.GetAsync(file.Path, HttpCompletionOption.ResponseHeadersRead))
                         using (var content = fileResponse.Content)
                         {
-                            var fileBytes = await content.ReadAsByteArrayAsync();
-                            await Task.Run(() => File.WriteAllBytes(filePath, fileBytes));
+                            fileResponse.EnsureSuccessStatusCode();
+                            using (var fileStream = File.Create(filePath))
+                            {
+                                await content.CopyToAsync(fileStream);
+                                downloadedSize += fileStream.Length;
+                            }
 
-                            downloadedSize += fileBytes.Length;
                             DownloadProgress.Value = (double)downloadedSize / totalSize * 100;
                         }
                     }

@@ -24,6 +24,11 @@ namespace Launcher.Tests
             var user = UserModel.LoadCredentials();
 
             Assert.Equal(("arthas", "frostmourne", true, true), (user.Username, user.Password, user.RememberMe, user.AutoLogin));
+
+            new UserModel { Username = "arthas", Password = "frostmourne", RememberMe = false }.SaveCredentials();
+            Settings.Default.Reload();
+
+            Assert.Equal("", UserModel.LoadCredentials().Password);
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace Launcher.Models
         public void SaveCredentials()
         {
             Properties.Settings.Default.Username = Username;
-            Properties.Settings.Default.Password = Password;
+            Properties.Settings.Default.Password = RememberMe ? Password : string.Empty;
             Properties.Settings.Default.RememberMe = RememberMe;
             Properties.Settings.Default.AutoLogin = AutoLogin;
             Properties.Settings.Default.Save();
